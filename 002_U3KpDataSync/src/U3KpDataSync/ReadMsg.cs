@@ -217,14 +217,15 @@ namespace U3KpDataSync.U3KpDataSync
                 foreach (DataRow dr in Operatordt.Rows)
                 {
                     // Unlike the other sections, these values are not escaped. A quote or angle
-                    // bracket in a name would break the document. Any exception here returns the
-                    // partial string with no closing tag.
+                    // bracket in a name would break the document. Any exception here returns an
+                    // empty string, as the other sections do.
                     dataStr += @"<Record DM='" + dr["DM"].ToString() + @"' MC='" + dr["ZSXM"].ToString() + @"' Role='" + dr["MC"].ToString() + @"' />";
                 }
                 dataStr += "</Operator>";
             }
             catch (Exception)
             {
+                return string.Empty;
             }
             return dataStr;
         }
