@@ -22,6 +22,11 @@ namespace Tests
             return document.SelectSingleNode(xpath).Value;
         }
 
+        static string Values(XmlDocument document, string xpath)
+        {
+            return string.Join(" ", document.SelectNodes(xpath).Cast<XmlNode>().Select(node => node.Value));
+        }
+
         [Fact]
         public void ExportsTheInvoicingSoftwaresDataAsOneDocument()
         {
@@ -42,8 +47,10 @@ namespace Tests
             Assert.Equal("北京(星辰)科技有限公司", Value(document, "/Doc/Customer/Record[@cCusCode='010101']/@cCusName"));
             Assert.Equal("1101", Value(document, "/Doc/Customer/Record[@cCusCode='010101']/@cDCCode"));
             Assert.Equal("11010", Value(document, "/Doc/Customer/Record[@cCusCode='010102']/@cDCCode"));
-            Assert.Equal("1 0 2 1", string.Join(" ", document.SelectNodes("/Doc/CustomerClass/Record/@*[starts-with(name(), 'iCC') or starts-with(name(), 'bCC')]").Cast<XmlNode>().Select(n => n.Value)));
-            Assert.Equal("1 0 2 1", string.Join(" ", document.SelectNodes("/Doc/InventoryClass/Record/@*[starts-with(name(), 'iInvC') or starts-with(name(), 'bInvC')]").Cast<XmlNode>().Select(n => n.Value)));
+            Assert.Equal("1 2", Values(document, "/Doc/CustomerClass/Record/@iCCGrade"));
+            Assert.Equal("0 1", Values(document, "/Doc/CustomerClass/Record/@bCCEnd"));
+            Assert.Equal("1 2", Values(document, "/Doc/InventoryClass/Record/@iInvCGrade"));
+            Assert.Equal("0 1", Values(document, "/Doc/InventoryClass/Record/@bInvCEnd"));
             Assert.Equal("100", Value(document, "/Doc/Inventory/Record[@cInvCode='100101']/@iInvRCost"));
             Assert.Equal("", Value(document, "/Doc/Inventory/Record[@cInvCode='100102']/@iInvRCost"));
             Assert.Equal("待定", Value(document, "/Doc/Inventory/Record[@cInvCode='100102']/@cInvM_Unit"));
