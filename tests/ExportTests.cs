@@ -30,7 +30,10 @@ namespace Tests
         [Fact]
         public void ExportsTheInvoicingSoftwaresDataAsOneDocument()
         {
-            Fixture.Install();
+            Fixture.Install(@"
+                INSERT INTO BM_XZQY VALUES ('5000', 'A&B');
+                INSERT INTO qx_yhxx VALUES ('kp02', 'O''Neil & <Co>');
+                INSERT INTO BM_SP VALUES ('100103', '待定价纸', '', '1001', '张', NULL, NULL, 1, 1);");
             string folder = Path.GetDirectoryName(Fixture.InstallPath);
             foreach (string old in Directory.GetFiles(folder, "*.xml"))
             {
@@ -56,6 +59,9 @@ namespace Tests
             Assert.Equal("待定", Value(document, "/Doc/Inventory/Record[@cInvCode='100102']/@cInvM_Unit"));
             Assert.Equal("系统管理员", Value(document, "/Doc/Operator/Record[@DM='admin']/@Role"));
             Assert.Equal("", Value(document, "/Doc/Operator/Record[@DM='kp01']/@Role"));
+            Assert.Equal("A&B", Value(document, "/Doc/DistrictClass/Record[@cDCCode='5000']/@cDCName"));
+            Assert.Equal("O'Neil & <Co>", Value(document, "/Doc/Operator/Record[@DM='kp02']/@MC"));
+            Assert.Equal("", Value(document, "/Doc/Inventory/Record[@cInvCode='100103']/@iInvRCost"));
 
             string snapshot = Directory.GetFiles(folder, "*.xml").Single();
             Assert.StartsWith(@"c:\temp\U3KpDataSync", Path.GetFileName(snapshot));
@@ -65,6 +71,20 @@ namespace Tests
                 saved.Load(stream);
             }
             Assert.Equal(document.SelectNodes("//Record").Count, saved.SelectNodes("//Record").Count);
+        }
+
+        [Fact]
+        public void EveryClassOfATreeGetsItsGradeAndEveryLeafClassIsAnEnd()
+        {
+            Fixture.Install(@"
+                INSERT INTO BM_SP VALUES ('1002', '文具', '', '10', '', 0, 0, 0, 0);
+                INSERT INTO BM_SP VALUES ('100201', '笔', '', '1002', '', 0, 0, 0, 0);");
+
+            XmlDocument document = Document(Fixture.RunJob(new List<string>()));
+
+            Assert.Equal("10 1001 1002 100201", Values(document, "/Doc/InventoryClass/Record/@cInvCCode"));
+            Assert.Equal("1 2 2 3", Values(document, "/Doc/InventoryClass/Record/@iInvCGrade"));
+            Assert.Equal("0 1 0 1", Values(document, "/Doc/InventoryClass/Record/@bInvCEnd"));
         }
 
         [Fact]

@@ -28,6 +28,7 @@ namespace Tests
             }
             DataTable table = SQLiteHelper.GetDataSet("SELECT name FROM helper_test");
             Assert.Equal("税控'盘", table.Rows[0]["name"]);
+            SQLiteHelper.ExecuteCommand("DROP TABLE helper_test");
         }
     }
 }

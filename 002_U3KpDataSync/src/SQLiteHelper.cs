@@ -173,11 +173,8 @@ namespace U3KpDataSync
             try
             {
                 using (SQLiteCommand cmd = new SQLiteCommand(safeSql, Connection))
+                using (SQLiteDataReader dr = cmd.ExecuteReader())
                 {
-                    // The reader is never closed, and an open reader keeps the shared connection
-                    // busy for later commands until it is collected.
-                    SQLiteDataReader dr = cmd.ExecuteReader();
-
                     // Reports 1 or 0 rather than bool to match the other int-returning helpers.
                     result = dr.HasRows ? 1 : 0;
                 }
@@ -313,11 +310,12 @@ namespace U3KpDataSync
         /// <param name="safeSql">要执行的sql语句</param>
         public static DataTable GetDataSet(string safeSql)
         {
-            // Command and adapter are not disposed here.
             DataSet ds = new DataSet();
-            SQLiteCommand cmd = new SQLiteCommand(safeSql, Connection);
-            SQLiteDataAdapter apt = new SQLiteDataAdapter(cmd);
-            apt.Fill(ds);
+            using (SQLiteCommand cmd = new SQLiteCommand(safeSql, Connection))
+            using (SQLiteDataAdapter apt = new SQLiteDataAdapter(cmd))
+            {
+                apt.Fill(ds);
+            }
             // Tables[0] throws if the SQL produces no result set, such as a pure UPDATE.
             return ds.Tables[0];
         }
@@ -325,10 +323,12 @@ namespace U3KpDataSync
         public static DataTable GetDataSet(string sql, params SQLiteParameter[] values)
         {
             DataSet ds = new DataSet();
-            SQLiteCommand cmd = new SQLiteCommand(sql, Connection);
-            cmd.Parameters.AddRange(values);
-            SQLiteDataAdapter apt = new SQLiteDataAdapter(cmd);
-            apt.Fill(ds);
+            using (SQLiteCommand cmd = new SQLiteCommand(sql, Connection))
+            using (SQLiteDataAdapter apt = new SQLiteDataAdapter(cmd))
+            {
+                cmd.Parameters.AddRange(values);
+                apt.Fill(ds);
+            }
             return ds.Tables[0];
         }
 

@@ -7,6 +7,7 @@ using System.Data;
 
 using System.Xml;
 using System.Xml.XPath;
+using System.Security;
 
 using Microsoft.Win32;
 using System.Data.OleDb;
@@ -108,6 +109,7 @@ namespace U3KpDataSync.U3KpDataSync
                 }
 
                 string ApplicationPath = (string)Reg.GetValue("Path");
+                Reg.Close();
 
                 if (string.IsNullOrEmpty(ApplicationPath))
                 {
@@ -216,15 +218,17 @@ namespace U3KpDataSync.U3KpDataSync
                 }
                 foreach (DataRow dr in Operatordt.Rows)
                 {
-                    // Unlike the other sections, these values are not escaped. A quote or angle
-                    // bracket in a name would break the document. Any exception here returns an
-                    // empty string, as the other sections do.
-                    dataStr += @"<Record DM='" + dr["DM"].ToString() + @"' MC='" + dr["ZSXM"].ToString() + @"' Role='" + dr["MC"].ToString() + @"' />";
+                    // These values are escaped as XML text, where the other sections swap in
+                    // look-alike characters, so a quote, ampersand or angle bracket in a name is
+                    // kept as it is. Any exception here returns an empty string, as the other
+                    // sections do.
+                    dataStr += @"<Record DM='" + SecurityElement.Escape(dr["DM"].ToString()) + @"' MC='" + SecurityElement.Escape(dr["ZSXM"].ToString()) + @"' Role='" + SecurityElement.Escape(dr["MC"].ToString()) + @"' />";
                 }
                 dataStr += "</Operator>";
             }
-            catch (Exception)
+            catch (Exception er)
             {
+                Tool.writeLogfile(er.Message + " error GetOperatorDataXml() \r\n");
                 return string.Empty;
             }
             return dataStr;
@@ -254,7 +258,7 @@ namespace U3KpDataSync.U3KpDataSync
 
                         // Apostrophe, < and > are swapped for look-alike characters so the text
                         // cannot end the single-quoted attribute or form a tag. The ampersand is
-                        // not handled.
+                        // escaped after the cut below, so that the cut never splits its entity.
                         strMc = FindReplease(strMc, "'", "|");
                         strMc = FindReplease(strMc, "<", "(");
                         strMc = FindReplease(strMc, ">", ")");
@@ -264,6 +268,7 @@ namespace U3KpDataSync.U3KpDataSync
                         {
                             strMc = strMc.Trim().Substring(0, 20);
                         }
+                        strMc = FindReplease(strMc, "&", "&amp;");
                         dataStr += "<Record cDCCode='" + strBM.Trim() + "'  cDCName='" + strMc + "'  iDCGrade='1' bDCEnd='1'/>";
                     }
                 }
@@ -316,6 +321,7 @@ namespace U3KpDataSync.U3KpDataSync
                         strMC = FindReplease(strMC, "'", "|");
                         strMC = FindReplease(strMC, "<", "(");
                         strMC = FindReplease(strMC, ">", ")");
+                        strMC = FindReplease(strMC, "&", "&amp;");
 
                         string strJM = drSJBm["JM"].ToString();
 
@@ -342,18 +348,21 @@ namespace U3KpDataSync.U3KpDataSync
                         strDZDH = FindReplease(strDZDH, "'", "|");
                         strDZDH = FindReplease(strDZDH, "<", "(");
                         strDZDH = FindReplease(strDZDH, ">", ")");
+                        strDZDH = FindReplease(strDZDH, "&", "&amp;");
 
                         string strYHZH = drSJBm["YHZH"].ToString();
                         strYHZH = FindReplease(strYHZH, "'", "|");
                         strYHZH = FindReplease(strYHZH, "<", "(");
                         strYHZH = FindReplease(strYHZH, ">", ")");
+                        strYHZH = FindReplease(strYHZH, "&", "&amp;");
 
                         string strYJDZ = drSJBm["YJDZ"].ToString();
                         strYJDZ = FindReplease(strYJDZ, "'", "|");
                         strYJDZ = FindReplease(strYJDZ, "<", "(");
                         strYJDZ = FindReplease(strYJDZ, ">", ")");
+                        strYJDZ = FindReplease(strYJDZ, "&", "&amp;");
 
-                        strXml2 += @"<Record cCusCode='" + strBM.Trim() + @"' cCusName='" + strMC.Trim() + @"' cCusAbbName='" + strJM.Trim() + @"' cCCCode='" + CCCode.Trim() + @"' cDCCode='" + DCCode.Trim() + @"' cCusAddress='" + strDZDH.Trim() + @"' cCusRegCode='" + strSH.Trim() + @"' cCusAccount  ='" + strYHZH.Trim() + @"' cCusEmail='" + strYJDZ.Trim() + "'/>";
+                        strXml2 += @"<Record cCusCode='" + strBM.Trim() + @"' cCusName='" + strMC.Trim() + @"' cCusAbbName='" + SecurityElement.Escape(strJM.Trim()) + @"' cCCCode='" + CCCode.Trim() + @"' cDCCode='" + SecurityElement.Escape(DCCode.Trim()) + @"' cCusAddress='" + strDZDH.Trim() + @"' cCusRegCode='" + SecurityElement.Escape(strSH.Trim()) + @"' cCusAccount  ='" + strYHZH.Trim() + @"' cCusEmail='" + strYJDZ.Trim() + "'/>";
                     }
                 }
                 strXml2 += "</Customer>";
@@ -375,6 +384,7 @@ namespace U3KpDataSync.U3KpDataSync
                         strMC = FindReplease(strMC, "'", "|");
                         strMC = FindReplease(strMC, "<", "(");
                         strMC = FindReplease(strMC, ">", ")");
+                        strMC = FindReplease(strMC, "&", "&amp;");
 
                         string flag = IsLastGrade(strBM, lastlist);
 
@@ -435,11 +445,13 @@ namespace U3KpDataSync.U3KpDataSync
                         strMC = FindReplease(strMC, "'", "|");
                         strMC = FindReplease(strMC, "<", "(");
                         strMC = FindReplease(strMC, ">", ")");
+                        strMC = FindReplease(strMC, "&", "&amp;");
 
                         string strGGXH = drSJBm["GGXH"].ToString();
                         strGGXH = FindReplease(strGGXH, "'", "|");
                         strGGXH = FindReplease(strGGXH, "<", "(");
                         strGGXH = FindReplease(strGGXH, ">", ")");
+                        strGGXH = FindReplease(strGGXH, "&", "&amp;");
 
                         string strSJBM = drSJBm["SJBM"].ToString();
 
@@ -447,6 +459,7 @@ namespace U3KpDataSync.U3KpDataSync
                         strJLDW = FindReplease(strJLDW, "'", "|");
                         strJLDW = FindReplease(strJLDW, "<", "(");
                         strJLDW = FindReplease(strJLDW, ">", ")");
+                        strJLDW = FindReplease(strJLDW, "&", "&amp;");
                         if (string.IsNullOrEmpty(strJLDW.Trim()))
                         {
                             strJLDW = "待定";
@@ -454,11 +467,12 @@ namespace U3KpDataSync.U3KpDataSync
 
                         string CCCode = drSJBm["SJBM"].ToString();
 
+                        // An empty rate or price counts as 0.
                         string strSLV = drSJBm["SLV"].ToString();
-                        double dblSLV = Convert.ToDouble(strSLV);
+                        double dblSLV = string.IsNullOrEmpty(strSLV.Trim()) ? 0 : Convert.ToDouble(strSLV);
 
                         string strDJ = drSJBm["DJ"].ToString();
-                        double dblDJ = Convert.ToDouble(strDJ);
+                        double dblDJ = string.IsNullOrEmpty(strDJ.Trim()) ? 0 : Convert.ToDouble(strDJ);
 
 
                         string strHSJBZ = drSJBm["HSJBZ"].ToString();
@@ -516,6 +530,7 @@ namespace U3KpDataSync.U3KpDataSync
                         strMC = FindReplease(strMC, "'", "|");
                         strMC = FindReplease(strMC, "<", "(");
                         strMC = FindReplease(strMC, ">", ")");
+                        strMC = FindReplease(strMC, "&", "&amp;");
 
                         string flag = IsLastGrade(strBM, lastlist);
 
@@ -540,8 +555,9 @@ namespace U3KpDataSync.U3KpDataSync
         }
 
         /// <summary>
-        /// Builds one chain per top-level category (SJBM empty), walking down through children.
-        /// Each list holds codes in order of depth, and GetPos reads the level from this.
+        /// Builds one chain per path down from a top-level category (SJBM empty), walking down
+        /// through children. Each list holds codes in order of depth, and GetPos reads the level
+        /// from this.
         /// </summary>
         private List<List<string>> GetDataList(string tableName)
         {
@@ -565,13 +581,16 @@ namespace U3KpDataSync.U3KpDataSync
                 }
                 foreach (DataRow dr in drArr)
                 {
-                    List<string> lst = new List<string>();
-                    string strBM = dr["BM"].ToString();
-                    lst.Add(strBM);
+                    Alllist.Add(new List<string> { dr["BM"].ToString() });
+                }
+                for (int k = 0; k < Alllist.Count; k++)
+                {
+                    List<string> lst = Alllist[k];
+                    string strBM = lst[lst.Count - 1];
                     do
                     {
-                        // Only the first child at each level is followed. Sibling categories never
-                        // appear in any chain, so GetPos returns 0 for them.
+                        // The first child extends this chain. Every other child starts a copy of
+                        // the chain so far, which this loop walks down in its turn.
                         DataRow[] drArr2 = dt.Select(@"SJBM='" + strBM.Replace("'", "''") + @"'");
                         if (drArr2 == null || drArr2.Length < 1)
                         {
@@ -580,10 +599,13 @@ namespace U3KpDataSync.U3KpDataSync
                             // ends the loop, so a missing child marks the end of the chain.
                             continue;
                         }
+                        for (int m = 1; m < drArr2.Length; m++)
+                        {
+                            Alllist.Add(new List<string>(lst) { drArr2[m]["BM"].ToString() });
+                        }
                         strBM = drArr2[0]["BM"].ToString();
                         lst.Add(strBM);
                     } while (!string.IsNullOrEmpty(strBM));
-                    Alllist.Add(lst);
                 }
             }
             catch (Exception)
@@ -636,6 +658,7 @@ namespace U3KpDataSync.U3KpDataSync
                 }
 
                 strPath = (string)Reg.GetValue("Path");
+                Reg.Close();
 
                 if (string.IsNullOrEmpty(strPath))
                 {
@@ -734,8 +757,7 @@ namespace U3KpDataSync.U3KpDataSync
             {
                 string strSql = "select * from ";
                 // For each top-level category, it finds all WJ=0 rows whose BM starts with that
-                // code. It takes the parent of the last row returned, and marks every row sharing
-                // that parent as an end class.
+                // code, and marks every one of them that is no row's parent as an end class.
                 strSql = strSql + TblName + " where SJBM='' and WJ=0";
                 DataTable Customerdt = SQLiteHelper.GetDataSet(strSql);
                 if (Customerdt != null && Customerdt.Rows != null && Customerdt.Rows.Count > 0)
@@ -750,18 +772,11 @@ namespace U3KpDataSync.U3KpDataSync
                         DataTable Customerdt2 = SQLiteHelper.GetDataSet(strSql2);
                         if (Customerdt2 != null && Customerdt2.Rows != null && Customerdt2.Rows.Count > 0)
                         {
-                            // This depends on the order of rows the query returns, since there is
-                            // no ORDER BY. "Last" is whatever SQLite yields last.
-                            DataRow drSJBm2 = Customerdt2.Rows[Customerdt2.Rows.Count - 1];
-
-                            string strSJBM2 = drSJBm2["SJBM"].ToString();
-
                             for (int n = 0; n < Customerdt2.Rows.Count; n++)
                             {
                                 DataRow drSJBm3 = Customerdt2.Rows[n];
                                 string strBM3 = drSJBm3["BM"].ToString();
-                                string strSJBM3 = drSJBm3["SJBM"].ToString();
-                                if (strSJBM2.Equals(strSJBM3))
+                                if (Customerdt2.Select(@"SJBM='" + strBM3.Replace("'", "''") + @"'").Length < 1)
                                 {
                                     strArr.Add(strBM3);
                                 }
