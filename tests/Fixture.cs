@@ -22,7 +22,7 @@ namespace Tests
         /// <summary>
         /// Installs the stand-in invoicing software with its rows, then runs extraSql on them.
         /// </summary>
-        public static void Install(string extraSql = "")
+        public static void Install(string extraSql)
         {
             string sql = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(Fixture).Assembly.Location), "skfpdb.sql"));
             KpSetup.Program.Install(InstallPath, sql + extraSql);
