@@ -125,7 +125,7 @@ namespace U3KpDataSync
 
                     // The second argument goes to the value constructor as a boxed enum, and the
                     // next line overwrites it with index.
-                    SQLiteParameter para = new SQLiteParameter("@rid", (object)SqlDbType.Int);
+                    SQLiteParameter para = new SQLiteParameter("@rid", SqlDbType.Int);
                     para.Value = index;
                     cmd.Parameters.Add(para);
 

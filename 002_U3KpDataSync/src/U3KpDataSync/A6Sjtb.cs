@@ -49,7 +49,7 @@ namespace U3KpDataSync.U3KpDataSync
                 // Throws into the catch below when GetDataXmlStr returns null.
                 if (strMsgXML.Length <= 0)
                 {
-                    _ReadMsg.ReturnCode = (short)-1;
+                    _ReadMsg.ReturnCode = -1;
                     // Empty data is reported as the literal text "Failed" together with ReturnCode
                     // -1.
                     strMsgXML = "Failed";
@@ -64,7 +64,7 @@ namespace U3KpDataSync.U3KpDataSync
             {
                 // If the ReadMsg constructor threw, _ReadMsg may be null or the previous instance
                 // here.
-                _ReadMsg.ReturnCode = (short)-1;
+                _ReadMsg.ReturnCode = -1;
                 strDebugText = "Exception error step7\r\n";
                 Tool.writeLogfile(strDebugText);
             }

@@ -82,7 +82,7 @@ namespace U3KpDataSync.U3KpDataSync
             {
                 strMessage = "exception error step6\r\n";
                 Tool.writeLogfile(strMessage);
-                MessageBox.Show(er.Message.ToString(), "提示信息");
+                MessageBox.Show(er.Message, "提示信息");
                 return "False";
             }
             return DataStr;
@@ -195,7 +195,7 @@ namespace U3KpDataSync.U3KpDataSync
                 strMessage = "加载库失败！\nSystem.Data.dll,System.Data.SQLite.dll,System.dll,System.Windows.Forms.dll,System.Xml.dll";
                 Tool.writeLogfile(strMessage);
                 
-                MessageBox.Show(er.Message.ToString(), "提示信息");
+                MessageBox.Show(er.Message, "提示信息");
                 return false;
             }
             return true;

@@ -28,7 +28,7 @@ namespace U3KpDataSync.U3KpDataSync
                 // Name has one-second resolution, e.g. c:\temp\U3KpDataSync20240105093007.xml, so
                 // two saves in the same second overwrite each other.
                 string strTxtFile =
-                    @DingYiZhiFuChuan.PathZhiDanLog + @"\U3KpDataSync"
+                    DingYiZhiFuChuan.PathZhiDanLog + @"\U3KpDataSync"
                     + DateTime.Now.ToString(DingYiZhiFuChuan.strYearMonthDayHHmmss_Formart)
                     + ".xml";  
                 XmlDocument doc = new XmlDocument();
