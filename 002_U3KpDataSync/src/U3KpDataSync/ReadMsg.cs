@@ -294,7 +294,6 @@ namespace U3KpDataSync.U3KpDataSync
             string rtnStr = string.Empty;
             string strXml = string.Empty;
             string strXml2 = string.Empty;
-            string infoStr = string.Empty;
             List<string> lastlist = new List<string>();
             List<List<string>> Alllist = new List<List<string>>();
             string strMessage = "  GetCusrDataXML() step1\r\n";
@@ -377,8 +376,6 @@ namespace U3KpDataSync.U3KpDataSync
                     for (int i = 0; i < Customerdt.Rows.Count; i++)
                     {
                         DataRow drSJBm = Customerdt.Rows[i];
-
-                        string strSJBM = drSJBm["SJBM"].ToString();
                         string strBM = drSJBm["BM"].ToString();
                         string strMC = drSJBm["MC"].ToString();
                         strMC = FindReplease(strMC, "'", "|");
@@ -418,7 +415,6 @@ namespace U3KpDataSync.U3KpDataSync
             string rtnStr = string.Empty;
             string strXml = string.Empty;
             string strXml2 = string.Empty;
-            string infoStr = string.Empty;
             string strMessage = " GetGoodsDataXML() step1\r\n";
             Tool.writeLogfile(strMessage);
             try
@@ -452,8 +448,6 @@ namespace U3KpDataSync.U3KpDataSync
                         strGGXH = FindReplease(strGGXH, "<", "(");
                         strGGXH = FindReplease(strGGXH, ">", ")");
                         strGGXH = FindReplease(strGGXH, "&", "&amp;");
-
-                        string strSJBM = drSJBm["SJBM"].ToString();
 
                         string strJLDW = drSJBm["JLDW"].ToString();
                         strJLDW = FindReplease(strJLDW, "'", "|");
@@ -524,7 +518,6 @@ namespace U3KpDataSync.U3KpDataSync
                     for (int i = 0; i < Customerdt.Rows.Count; i++)
                     {
                         DataRow drSJBm = Customerdt.Rows[i];
-                        string strSJBM = drSJBm["SJBM"].ToString();
                         string strBM = drSJBm["BM"].ToString();
                         string strMC = drSJBm["MC"].ToString();
                         strMC = FindReplease(strMC, "'", "|");
