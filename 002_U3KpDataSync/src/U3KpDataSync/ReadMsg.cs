@@ -247,12 +247,12 @@ namespace U3KpDataSync.U3KpDataSync
                 Tool.writeLogfile(strMessage);
 
                 dataStr = "<DistrictClass>";
-                DataTable Customerdt = SQLiteHelper.GetDataSet("select * from BM_XZQY");
-                if (Customerdt != null && Customerdt.Rows != null && Customerdt.Rows.Count > 0)
+                DataTable Areadt = SQLiteHelper.GetDataSet("select * from BM_XZQY");
+                if (Areadt != null && Areadt.Rows != null && Areadt.Rows.Count > 0)
                 {
-                    for (int i = 0; i < Customerdt.Rows.Count; i++)
+                    for (int i = 0; i < Areadt.Rows.Count; i++)
                     {
-                        DataRow drSJBm = Customerdt.Rows[i];
+                        DataRow drSJBm = Areadt.Rows[i];
                         string strBM = drSJBm["BM"].ToString();
                         string strMc = drSJBm["MC"].ToString();
 
@@ -428,13 +428,13 @@ namespace U3KpDataSync.U3KpDataSync
                 string strSql = "select * from ";
                 strSql = strSql + tablename + " where WJ=1";
 
-                DataTable Customerdt = SQLiteHelper.GetDataSet(strSql);
-                if (Customerdt != null && Customerdt.Rows != null && Customerdt.Rows.Count > 0)
+                DataTable Goodsdt = SQLiteHelper.GetDataSet(strSql);
+                if (Goodsdt != null && Goodsdt.Rows != null && Goodsdt.Rows.Count > 0)
                 {
 
-                    for (int i = 0; i < Customerdt.Rows.Count; i++)
+                    for (int i = 0; i < Goodsdt.Rows.Count; i++)
                     {
-                        DataRow drSJBm = Customerdt.Rows[i];
+                        DataRow drSJBm = Goodsdt.Rows[i];
                         string strBM = drSJBm["BM"].ToString();
                         string strMC = drSJBm["MC"].ToString();
 
@@ -512,12 +512,12 @@ namespace U3KpDataSync.U3KpDataSync
                 strSql = "select * from ";
                 strSql = strSql + tablename + " where WJ=0";
 
-                Customerdt = SQLiteHelper.GetDataSet(strSql);
-                if (Customerdt != null && Customerdt.Rows != null && Customerdt.Rows.Count > 0)
+                Goodsdt = SQLiteHelper.GetDataSet(strSql);
+                if (Goodsdt != null && Goodsdt.Rows != null && Goodsdt.Rows.Count > 0)
                 {
-                    for (int i = 0; i < Customerdt.Rows.Count; i++)
+                    for (int i = 0; i < Goodsdt.Rows.Count; i++)
                     {
-                        DataRow drSJBm = Customerdt.Rows[i];
+                        DataRow drSJBm = Goodsdt.Rows[i];
                         string strBM = drSJBm["BM"].ToString();
                         string strMC = drSJBm["MC"].ToString();
                         strMC = FindReplease(strMC, "'", "|");
@@ -752,24 +752,24 @@ namespace U3KpDataSync.U3KpDataSync
                 // For each top-level category, it finds all WJ=0 rows whose BM starts with that
                 // code, and marks every one of them that is no row's parent as an end class.
                 strSql = strSql + TblName + " where SJBM='' and WJ=0";
-                DataTable Customerdt = SQLiteHelper.GetDataSet(strSql);
-                if (Customerdt != null && Customerdt.Rows != null && Customerdt.Rows.Count > 0)
+                DataTable Topdt = SQLiteHelper.GetDataSet(strSql);
+                if (Topdt != null && Topdt.Rows != null && Topdt.Rows.Count > 0)
                 {
-                    for (int i = 0; i < Customerdt.Rows.Count; i++)
+                    for (int i = 0; i < Topdt.Rows.Count; i++)
                     {
-                        DataRow drSJBm = Customerdt.Rows[i];
+                        DataRow drSJBm = Topdt.Rows[i];
                         string strBM = drSJBm["BM"].ToString();
 
                         string strSql2 = "select distinct * from " + TblName;
                         strSql2 = strSql2 + " where BM like '" + strBM.Trim().Replace("'", "''") + "%' And WJ=0";
-                        DataTable Customerdt2 = SQLiteHelper.GetDataSet(strSql2);
-                        if (Customerdt2 != null && Customerdt2.Rows != null && Customerdt2.Rows.Count > 0)
+                        DataTable Classdt = SQLiteHelper.GetDataSet(strSql2);
+                        if (Classdt != null && Classdt.Rows != null && Classdt.Rows.Count > 0)
                         {
-                            for (int n = 0; n < Customerdt2.Rows.Count; n++)
+                            for (int n = 0; n < Classdt.Rows.Count; n++)
                             {
-                                DataRow drSJBm3 = Customerdt2.Rows[n];
+                                DataRow drSJBm3 = Classdt.Rows[n];
                                 string strBM3 = drSJBm3["BM"].ToString();
-                                if (Customerdt2.Select(@"SJBM='" + strBM3.Replace("'", "''") + @"'").Length < 1)
+                                if (Classdt.Select(@"SJBM='" + strBM3.Replace("'", "''") + @"'").Length < 1)
                                 {
                                     strArr.Add(strBM3);
                                 }
